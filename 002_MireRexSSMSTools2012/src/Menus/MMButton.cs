@@ -1,0 +1,140 @@
+using System;
+using System.Linq;
+using Microsoft.VisualStudio.CommandBars;
+
+using MireRex_SSMS_Tools_2012.SupportClasses;
+using System.Drawing;
+using stdole;
+using Microsoft.SqlServer.Management.UI.VSIntegration;
+using EnvDTE80;
+using EnvDTE;
+
+using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
+
+using TextDocument = Microsoft.SqlServer.Management.UI.VSIntegration.TextDocument;
+
+
+
+namespace MireRex_SSMS_Tools_2012.Menus
+{
+    public abstract class MMButton : MMControl
+    {
+        /*---------- CONSTRUCTOR ---------------*/
+        public MMButton() 
+        {
+            _menuKind = MMMenuTypes.MMKindControl.menuButton;
+        }
+
+        /*---------- METHODS / FUNCTIONS  ---------------*/
+        public CommandBarButton getButton()
+        {
+            return _facilitated;
+
+        }
+
+        //this method is overrided at the instancition
+        public abstract void onClick(MMButton control, ref bool cancelDefault);
+
+        /*---------- PROPERTIES  ---------------*/
+        //Name of control
+        private String _name;
+
+        private CommandBarButton _facilitated;
+
+        public String caption
+        {
+            get
+            {
+                return _facilitated.Caption;
+            }
+            set
+            {
+                _facilitated.Caption = value;
+            }
+        }
+
+        public string tooltipText
+        {
+            get
+            {
+                return _facilitated.TooltipText;
+            }
+            set
+            {
+                _facilitated.TooltipText = value;
+            }
+        }
+
+        public MsoButtonStyle style
+        {
+            get
+            {
+                return _facilitated.Style;
+            }
+            set
+            {
+                _facilitated.Style = value;
+            }
+        }
+
+        public String name
+        {
+            get
+            {
+                return this._name;
+            }
+            set
+            {
+                this._name = value;
+            }
+        }
+
+        public Icon icon
+        {
+            set
+            {
+                // The command bar needs an OLE picture, so the icon is turned into a bitmap and
+                // then into an IPictureDisp.
+                _facilitated.Picture = (StdPicture)IconConverter.GetIPictureDispFromImage(value.ToBitmap());
+            }
+        }
+
+
+        private MMMenuTypes.MMKindControl _menuKind;
+
+        public MMMenuTypes.MMKindControl menuKind
+        {
+            get
+            {
+                return _menuKind;
+            }
+        }
+
+        /*---------- PRIVATE FUNCTIONS ---------------*/
+        private void onClickInternal(CommandBarButton cntrl, ref bool cancel)
+        {
+            // The handler receives this wrapper, not the raw CommandBarButton. Cancel is passed by
+            // ref so a subclass can suppress the default action.
+            this.onClick(this, ref cancel);
+        }
+
+        //returns database name from tab caption
+        public string getDatabaseNameByTab(string tabCaption)
+        {
+            string retVal = null;
+
+            // Keep only the text after the first " - ". If there is none, IndexOf gives -1 and the
+            // first two characters are dropped instead. Example: "SQLQuery1.sql - SRV.master (sa
+            // (52))" becomes "SRV.master (sa (52))".
+            tabCaption = tabCaption.Substring(tabCaption.IndexOf(" - ") + 3);
+            // Take the text after the last dot, so "SRV.master (sa (52))" gives "master (sa
+            // (52))".
+            retVal = tabCaption.Substring(tabCaption.LastIndexOf(".") + 1);
+            // The caption must have a "(" after the database name. Without one, Substring gets -1
+            // and throws. Here the result is "master".
+            retVal = retVal.Substring(0, retVal.IndexOf("(")).Trim();
+
+            return retVal;
+        }
+    }
+}
