@@ -28,7 +28,7 @@ namespace IxmeTra
             NewHiddenRegion hiddenWindow = new NewHiddenRegion();
 
             hiddenWindow.dwBehavior = dwBehavior;
-            hiddenWindow.dwClient = dwClient;
+            hiddenWindow.dwClient = (System.IntPtr)dwClient;
             hiddenWindow.dwState = dwState;
 
             hiddenWindow.iType = iType;

@@ -58,7 +58,7 @@ namespace IxmeTra
                     hiddenRegionSession = new IVsEnumHiddenRegions[1];
                     // The enumerator slot is filled before AddHiddenRegions so the call gets a
                     // non-empty out array.
-                    hiddenTextSession.EnumHiddenRegions(0, 0, null, out hiddenRegionSession[0]);
+                    hiddenTextSession.EnumHiddenRegions(0, System.IntPtr.Zero, null, out hiddenRegionSession[0]);
                     hiddenTextSession.AddHiddenRegions(0, hiddenRegions.Length, hiddenRegions, hiddenRegionSession);
                 }
             }

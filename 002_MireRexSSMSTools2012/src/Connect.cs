@@ -9,7 +9,7 @@ using System.Windows.Forms;
 
 
 using MireRex_SSMS_Tools_2012_UI;
-using MireRex_Extensibility_Helpers;
+using IxmeTra;
 using Microsoft.SqlServer.Management.UI.VSIntegration.Editors;
 
 

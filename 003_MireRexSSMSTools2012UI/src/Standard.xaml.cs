@@ -979,7 +979,7 @@ namespace MireRex_SSMS_Tools_2012_UI
         {
             this.initializeConfigContent();
             MMRegistryHelper helper = new MMRegistryHelper(_applicationTitle);
-            Object resp = helper.getValue("List of Configurations");
+            Object resp = helper.getValue("Tab Configuration");
 
             if (resp != null)
             {

@@ -32,6 +32,13 @@ namespace MireRex_SSMS_Tools_2012.Menus
 
         }
 
+        //keeps the command bar button and runs onClick when it is clicked
+        public void setButton(ref CommandBarButton facilitated)
+        {
+            _facilitated = facilitated;
+            _facilitated.Click += new _CommandBarButtonEvents_ClickEventHandler(onClickInternal);
+        }
+
         //this method is overrided at the instancition
         public abstract void onClick(MMButton control, ref bool cancelDefault);
 
@@ -95,7 +102,7 @@ namespace MireRex_SSMS_Tools_2012.Menus
             {
                 // The command bar needs an OLE picture, so the icon is turned into a bitmap and
                 // then into an IPictureDisp.
-                _facilitated.Picture = (StdPicture)IconConverter.GetIPictureDispFromImage(value.ToBitmap());
+                _facilitated.Picture = (StdPicture)SupportClasses.IconConverter.GetIPictureDispFromImage(value.ToBitmap());
             }
         }
 
