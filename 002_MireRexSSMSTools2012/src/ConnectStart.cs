@@ -38,10 +38,7 @@ namespace MireRex_SSMS_Tools_2012
                 _textManager = (IVsTextManager)textManager;
                 _hiddenTextManager = (IVsHiddenTextManager)textManager;
 
-                CommandBar menuBar = ((CommandBars)_applicationObject.CommandBars)["MenuBar"];
-                CommandBar toolsMenu = ((CommandBarPopup)menuBar.Controls["Tools"]).CommandBar;
-                _addInMenus = new AddinMenus(ref menuBar, ref toolsMenu, ref _applicationObject, ref _addInInstance, ref _tabConfiguration);
-                _addInMenus.createMenus();
+                createMenus();
 
                 _windowEvents = _applicationObject.Events.get_WindowEvents(null);
                 _windowEvents.WindowClosing += new _dispWindowEvents_WindowClosingEventHandler(WindowClosing);
@@ -57,6 +54,15 @@ namespace MireRex_SSMS_Tools_2012
             {
                 MessageBox.Show(null, Properties.Resources.errorTryingLoadTheAddin + "\r\n\r\n" + _errTryingLoadTheAddin.Message, Properties.Resources.applicationTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+        }
+
+        /// <summary>Builds the add-in's menu in the menu bar and in its Tools menu.</summary>
+        private void createMenus()
+        {
+            CommandBar menuBar = ((CommandBars)_applicationObject.CommandBars)["MenuBar"];
+            CommandBar toolsMenu = ((CommandBarPopup)menuBar.Controls["Tools"]).CommandBar;
+            _addInMenus = new AddinMenus(ref menuBar, ref toolsMenu, ref _applicationObject, ref _addInInstance, ref _tabConfiguration);
+            _addInMenus.createMenus();
         }
 
         /// <summary>

@@ -1,0 +1,72 @@
+// Part of the stand-in SSMS host: command bars, their popups and buttons; the host raises a button's
+// Click when it clicks the button.
+using System.Collections.Generic;
+using System.Linq;
+using Microsoft.VisualStudio.CommandBars;
+
+namespace SsmsHost
+{
+    /// <summary>A command bar and its controls.</summary>
+    public class HostCommandBar
+    {
+        public List<HostControl> Items { get; } = new List<HostControl>();
+
+        internal CommandBar Bar { get { return HostProxy.Of<CommandBar>(this); } }
+
+        internal void addPopup(string caption)
+        {
+            HostControl popup = new HostControl(true);
+            popup.Caption = caption;
+            Items.Add(popup);
+        }
+
+        internal HostControl find(string caption)
+        {
+            return Items.Select(item => item.Caption == caption ? item : item.Popup == null ? null : item.Popup.find(caption)).FirstOrDefault(found => found != null);
+        }
+
+        // CommandBar
+        public CommandBarControls Controls { get { return HostProxy.Of<CommandBarControls>(this); } }
+
+        // CommandBarControls; the add-in adds each control at the end
+        public int Count { get { return Items.Count; } }
+        public CommandBarControl get_Item(object Index) { return Items.First(item => item.Caption == (string)Index).Control; }
+
+        public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
+        {
+            HostControl control = new HostControl((MsoControlType)Type == MsoControlType.msoControlPopup);
+            Items.Add(control);
+            return control.Control;
+        }
+    }
+
+    /// <summary>A popup or a button of a command bar.</summary>
+    public class HostControl
+    {
+        internal HostControl(bool popup)
+        {
+            Popup = popup ? new HostCommandBar() : null;
+            Control = popup ? (CommandBarControl)HostProxy.Of<CommandBarPopup>(this) : HostProxy.Of<CommandBarButton>(this);
+        }
+
+        internal CommandBarControl Control { get; }
+
+        /// <summary>The popup's own items; null for a button.</summary>
+        public HostCommandBar Popup { get; }
+
+        internal void press()
+        {
+            bool cancelDefault = false;
+            Click?.Invoke((CommandBarButton)Control, ref cancelDefault);
+        }
+
+        // CommandBarPopup and CommandBarButton
+        public string Caption { get; set; }
+        public string TooltipText { get; set; }
+        public MsoButtonStyle Style { get; set; }
+        public object Picture { get; set; }
+        public CommandBarControls Controls { get { return Popup.Controls; } }
+        public CommandBar CommandBar { get { return Popup.Bar; } }
+        public event _CommandBarButtonEvents_ClickEventHandler Click;
+    }
+}
