@@ -28,11 +28,11 @@ namespace SsmsHost
         // CommandBar
         public CommandBarControls Controls { get { return HostProxy.Of<CommandBarControls>(this); } }
 
-        // CommandBarControls; the add-in adds each control at the end
+        // CommandBarControls; the add-in adds each control at the end, leaving Id and Parameter missing
         public int Count { get { return Items.Count; } }
         public CommandBarControl get_Item(object Index) { return Items.First(item => item.Caption == (string)Index).Control; }
 
-        public CommandBarControl Add(object Type, object Id, object Parameter, object Before, object Temporary)
+        public CommandBarControl Add(object Type, object Id = null, object Parameter = null, object Before = null, object Temporary = null)
         {
             HostControl control = new HostControl((MsoControlType)Type == MsoControlType.msoControlPopup);
             Items.Add(control);

@@ -6,8 +6,10 @@ using System.Windows.Forms;
 using EnvDTE;
 using EnvDTE80;
 using Extensibility;
+using Microsoft.VisualStudio.CommandBars;
 using Microsoft.VisualStudio.TextManager.Interop;
 using MireRex_SSMS_Tools_2012;
+using MireRex_SSMS_Tools_2012.Menus;
 using SsmsHost;
 using Xunit;
 
@@ -46,7 +48,7 @@ namespace MireRexSSMSTools2012.Tests
             return window;
         }
 
-        private static void click(MireRex_SSMS_Tools_2012.Menus.MMButton button)
+        private static void click(MMButton button)
         {
             bool cancelDefault = false;
             button.onClick(button, ref cancelDefault);
@@ -79,15 +81,20 @@ namespace MireRexSSMSTools2012.Tests
         }
 
         [Fact]
-        public void FormatAllFormatsTheWindowAndLeavesTextThatDoesNotParse()
+        public void FormatAllFromItsMenuItemFormatsTheWindowAndLeavesTextThatDoesNotParse()
         {
+            MMPopupMenu tools = new MMPopupMenu((CommandBarPopup)((CommandBars)_dte.CommandBars)["MenuBar"].Controls["Tools"]);
+            AddinMenus.FormatAll formatAll = new AddinMenus.FormatAll(ref _dte, ref _addIn);
+            tools.addSubButtom(formatAll);
+            formatAll.caption = "Format All";
+
             HostWindow window = openQuery(Join, null);
-            click(new AddinMenus.FormatAll(ref _dte, ref _addIn));
+            _host.Click("Format All");
             Assert.StartsWith("SELECT a.x,", window.Content);
             Assert.Contains("\nWHERE  a.x = 1\n", window.Content);
 
             HostWindow broken = openQuery("select from where", null);
-            int shown = Dialogs.Answer(DialogResult.OK, () => click(new AddinMenus.FormatAll(ref _dte, ref _addIn)));
+            int shown = Dialogs.Answer(DialogResult.OK, () => _host.Click("Format All"));
             Assert.Equal("select from where", broken.Content);
             Assert.Equal(1, shown);
         }
