@@ -9,7 +9,7 @@ namespace SsmsHost
     /// <summary>A command bar and its controls.</summary>
     public class HostCommandBar
     {
-        public List<HostControl> Items { get; } = new List<HostControl>();
+        private readonly List<HostControl> _items = new List<HostControl>();
 
         internal CommandBar Bar { get { return HostProxy.Of<CommandBar>(this); } }
 
@@ -17,25 +17,25 @@ namespace SsmsHost
         {
             HostControl popup = new HostControl(true);
             popup.Caption = caption;
-            Items.Add(popup);
+            _items.Add(popup);
         }
 
         internal HostControl find(string caption)
         {
-            return Items.Select(item => item.Caption == caption ? item : item.Popup == null ? null : item.Popup.find(caption)).FirstOrDefault(found => found != null);
+            return _items.Select(item => item.Caption == caption ? item : item.Popup == null ? null : item.Popup.find(caption)).FirstOrDefault(found => found != null);
         }
 
         // CommandBar
         public CommandBarControls Controls { get { return HostProxy.Of<CommandBarControls>(this); } }
 
         // CommandBarControls; the add-in adds each control at the end, leaving Id and Parameter missing
-        public int Count { get { return Items.Count; } }
-        public CommandBarControl get_Item(object Index) { return Items.First(item => item.Caption == (string)Index).Control; }
+        public int Count { get { return _items.Count; } }
+        public CommandBarControl get_Item(object Index) { return _items.First(item => item.Caption == (string)Index).Control; }
 
         public CommandBarControl Add(object Type, object Id = null, object Parameter = null, object Before = null, object Temporary = null)
         {
             HostControl control = new HostControl((MsoControlType)Type == MsoControlType.msoControlPopup);
-            Items.Add(control);
+            _items.Add(control);
             return control.Control;
         }
     }
@@ -63,7 +63,6 @@ namespace SsmsHost
         // CommandBarPopup and CommandBarButton
         public string Caption { get; set; }
         public string TooltipText { get; set; }
-        public MsoButtonStyle Style { get; set; }
         public object Picture { get; set; }
         public CommandBarControls Controls { get { return Popup.Controls; } }
         public CommandBar CommandBar { get { return Popup.Bar; } }
