@@ -8,6 +8,7 @@ using SsmsHost;
 
 static class Program
 {
+    [STAThread]
     static int Main(string[] args)
     {
         if (args.Length < 2)
