@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Reflection;
 using EnvDTE80;
 using EnvDTE;
+using IxmeTra;
+using Microsoft.VisualStudio.Platform.WindowManagement.DTE;
 using Microsoft.SqlServer.Management.Smo.RegSvrEnum;
 using MireRex_SSMS_Tools_2012;
 using MireRex_SSMS_Tools_2012.SupportClasses;
@@ -74,6 +77,25 @@ namespace MireRexSSMSTools2012.Tests
             Assert.Equal(7, rule.ColorTextR);
             Assert.Equal(0, rule.ColorTextB);
             Assert.Null(rule.Server);
+        }
+
+        [Fact]
+        public void TabColourRulesReadTheCaptionAndMatchOneRule()
+        {
+            const BindingFlags hidden = BindingFlags.NonPublic | BindingFlags.Instance;
+            System.Func<string, object[]> read = caption =>
+            {
+                List<DataGridData> rules = new List<DataGridData>();
+                MM_SSMSTabHandler handler = new MM_SSMSTabHandler(new WindowBase { Caption = caption }, ref rules);
+                object tab = typeof(MM_SSMSTabHandler).GetMethod("getTabInformation", hidden).Invoke(handler, null);
+                System.Func<string, object> part = name => tab.GetType().GetProperty(name, hidden).GetValue(tab);
+                System.Func<string, object> match = database => typeof(MM_SSMSTabHandler).GetMethod("checkMatch", hidden)
+                    .Invoke(handler, new object[] { tab, new DataGridData { User = "-", Server = "-", Database = database } });
+                return new object[] { part("User"), part("Server"), part("Database"), part("foundAnything"), match("Sales"), match("master"), match("-") };
+            };
+
+            Assert.Equal(new object[] { @"DOM\ana", @"PROD.corp\SQL2012", "Sales", true, true, false, true }, read(@"SQLQuery1.sql - PROD.corp\SQL2012.Sales (DOM\ana (53))"));
+            Assert.Equal(new object[] { null, null, null, false, false, false, true }, read("SQLQuery4.sql - not connected"));
         }
 
         [Fact]
