@@ -36,7 +36,8 @@ namespace MireRexSSMSTools2012.Tests
             AddinMenus.FormatAll button = new AddinMenus.FormatAll(ref dte, ref addIn);
 
             Assert.Equal("AdventureWorks", button.getDatabaseNameByTab(@"SQLQuery1.sql - SRV\SQL2012.AdventureWorks (DOMAIN\sa (52))"));
-            Assert.ThrowsAny<System.ArgumentException>(() => button.getDatabaseNameByTab("SQLQuery1.sql - not connected"));
+            Assert.Equal("AdventureWorks", button.getDatabaseNameByTab(@"SQLQuery1.sql - SRV\SQL2012.AdventureWorks (DOMAIN\j.doe (52))"));
+            Assert.Null(button.getDatabaseNameByTab("SQLQuery1.sql - not connected"));
         }
 
         [Fact]

@@ -134,12 +134,15 @@ namespace MireRex_SSMS_Tools_2012.Menus
             // first two characters are dropped instead. Example: "SQLQuery1.sql - SRV.master (sa
             // (52))" becomes "SRV.master (sa (52))".
             tabCaption = tabCaption.Substring(tabCaption.IndexOf(" - ") + 3);
-            // Take the text after the last dot, so "SRV.master (sa (52))" gives "master (sa
-            // (52))".
-            retVal = tabCaption.Substring(tabCaption.LastIndexOf(".") + 1);
-            // The caption must have a "(" after the database name. Without one, Substring gets -1
-            // and throws. Here the result is "master".
-            retVal = retVal.Substring(0, retVal.IndexOf("(")).Trim();
+            // A tab that is not connected has no "(" and no database, and gives null.
+            if (tabCaption.IndexOf("(") > -1)
+            {
+                // Take the text after the last dot before the first "(", so a dot in the login
+                // is skipped and "SRV.master (DOM\j.doe (52))" gives "master (DOM\j.doe (52))".
+                retVal = tabCaption.Substring(tabCaption.LastIndexOf(".", tabCaption.IndexOf("(")) + 1);
+                // Cut at the "(" after the database name. Here the result is "master".
+                retVal = retVal.Substring(0, retVal.IndexOf("(")).Trim();
+            }
 
             return retVal;
         }
