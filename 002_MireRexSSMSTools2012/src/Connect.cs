@@ -105,9 +105,8 @@ namespace MireRex_SSMS_Tools_2012
                         {
                         }
                     }
-                    // With no document windows left there is nothing to compare against, so no
-                    // handler is removed.
-                    if (windowsIDs.Count > 0)
+                    // With no document windows left, every handler is stale, so the first one
+                    // is removed.
                     {
 
                         int posistion = 0;
@@ -148,9 +147,9 @@ namespace MireRex_SSMS_Tools_2012
             {
                 int? objectExplorerWindowPosistion = null;
                 int? aciveWindowPosistion = null;
-                // Windows is 1-based. The loop stops as soon as Object Explorer is found, so the
-                // active window is only recorded if it comes before or at that position.
-                for (int i = 1; objectExplorerWindowPosistion == null && i <= _applicationObject.Windows.Count; i++)
+                // Windows is 1-based. The loop stops once both Object Explorer and the active
+                // window are found, whichever comes first.
+                for (int i = 1; (objectExplorerWindowPosistion == null || aciveWindowPosistion == null) && i <= _applicationObject.Windows.Count; i++)
                 {
                     // This matches the English caption exactly, so a localised or renamed caption
                     // means Object Explorer is never activated.

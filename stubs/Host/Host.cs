@@ -78,6 +78,13 @@ namespace SsmsHost
             return window;
         }
 
+        /// <summary>Moves the window after the others in the Windows collection.</summary>
+        public void MoveToEnd(HostWindow window)
+        {
+            _windows.Remove(window);
+            _windows.Add(window);
+        }
+
         /// <summary>Clicks the menu item with this caption; false when there is none.</summary>
         public bool Click(string caption)
         {

@@ -164,6 +164,11 @@ namespace MireRexSSMSTools2012.Tests
             connect.WindowCreated(window.Window);
 
             Assert.Equal(new[] { "Object Explorer", window.Caption }, _host.Activations);
+
+            _host.MoveToEnd(window);
+            _host.Activations.Clear();
+            connect.WindowCreated(window.Window);
+            Assert.Equal(new[] { "Object Explorer", window.Caption }, _host.Activations);
         }
     }
 }
