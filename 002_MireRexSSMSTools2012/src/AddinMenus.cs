@@ -291,6 +291,7 @@ namespace MireRex_SSMS_Tools_2012
                         catch (Exception)
                         {
                             System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorMessageConnection, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                            return _tempFileName;
                         }
 
                         try
@@ -315,12 +316,14 @@ namespace MireRex_SSMS_Tools_2012
                             }
                             else
                             {
-                                System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorMessageNoTableOrNoRights, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                                // No row: the query text must not stand in for the script. The
+                                // message is shown below.
+                                _createTable = null;
                             }
 
                             // Reaching here with null means the table was not found, the user
-                            // lacks rights, or the last row was blank. No file is created in that
-                            // case.
+                            // lacks rights, no row came back or the last row was blank. No file
+                            // is created in that case.
                             if (_createTable == null)
                             {
                                 //No Registries in the select, so no Script
@@ -457,6 +460,8 @@ namespace MireRex_SSMS_Tools_2012
                         catch (Exception _errTryingCreateTempFile)
                         {
                             System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorTryingCreateSQLFile + "\r\n\r\n" + _errTryingCreateTempFile.Message, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                            if (_reader != null) { _reader.Close(); }
+                            _conn.Close();
                         }
                     }
                 }
@@ -930,6 +935,7 @@ namespace MireRex_SSMS_Tools_2012
                     catch (Exception)
                     {
                         System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorMessageConnection, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        return;
                     }
 
                     try
@@ -952,7 +958,9 @@ namespace MireRex_SSMS_Tools_2012
                         }
                         else
                         {
-                            System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorMessageNoProgrammabilityObjectOrNoRights, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                            // No row: the query text must not be inserted. The message is shown
+                            // below.
+                            _callObjectScript = null;
                         }
 
                         //If there are no object scripts, so no Add-in action
@@ -977,6 +985,8 @@ namespace MireRex_SSMS_Tools_2012
                     catch (Exception _errTryingInsertScriptActiveDocument)
                     {
                         System.Windows.Forms.MessageBox.Show(null, Properties.Resources.errorTryingInsertScriptActiveDocument + "\r\n\r\n" + _errTryingInsertScriptActiveDocument.Message, Properties.Resources.applicationTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        if (_reader != null) { _reader.Close(); }
+                        _conn.Close();
                     }
                 }
             }

@@ -122,15 +122,21 @@ namespace MireRexSSMSTools2012.Tests
 
             window.Select("Person.Address");
             shown = Dialogs.Answer(DialogResult.Yes, () => click(new AddinMenus.InsertsUpdatesDeletes(ref _dte, ref _addIn)));
-            Assert.Equal(3, shown);
+            Assert.Equal(2, shown);
             Assert.Empty(_host.OpenedFiles);
         }
 
         [Fact]
-        public void PrepareFunctionLeavesTheWindowWithoutSelection()
+        public void PrepareFunctionLeavesTheWindowWithoutSelectionOrServer()
         {
             HostWindow window = openQuery("exec dbo.uspLogError", null);
             int shown = Dialogs.Answer(DialogResult.Yes, () => click(new AddinMenus.PrepareFunctionAndProcedures(ref _dte, ref _addIn)));
+            Assert.Equal(2, shown);
+            Assert.Equal("exec dbo.uspLogError", window.Content);
+
+            // Without a server the connection fails: its message alone, and the window as it was.
+            window.Select("dbo.uspLogError");
+            shown = Dialogs.Answer(DialogResult.Yes, () => click(new AddinMenus.PrepareFunctionAndProcedures(ref _dte, ref _addIn)));
             Assert.Equal(2, shown);
             Assert.Equal("exec dbo.uspLogError", window.Content);
         }
