@@ -44,8 +44,8 @@ namespace MireRex_SSMS_Tools_2012
             // row emits the drop-if-exists guard and "CREATE TABLE #MMdm<table>(", and each later
             // row adds a leading comma. Type suffixes follow three rules. Exact numerics get
             // (precision, scale), for example DECIMAL(18, 2). FLOAT gets only its precision. Sized
-            // character and binary types get their length, and XML gets no suffix. {1} is the
-            // table name and {2} is the schema name.
+            // character and binary types get their length, or MAX, and XML, TEXT, NTEXT and IMAGE
+            // get no suffix. {1} is the table name and {2} is the schema name.
             return string.Format(@"{0}
 SET ANSI_NULLS OFF;
 
@@ -72,8 +72,8 @@ BEGIN
 				'(' + CONVERT(VARCHAR, X.NUMERIC_PRECISION) + ', '+ CONVERT(VARCHAR, X.NUMERIC_SCALE) + ')'
 			WHEN NOT X.NUMERIC_PRECISION IS NULL AND UPPER(X.DATA_TYPE) = 'FLOAT' THEN
 				'(' + CONVERT(VARCHAR, X.NUMERIC_PRECISION) + ')'
-			WHEN NOT X.CHARACTER_MAXIMUM_LENGTH IS NULL AND UPPER(X.DATA_TYPE) <> 'XML' THEN
-				'(' + CONVERT(VARCHAR, X.CHARACTER_MAXIMUM_LENGTH) + ')'
+			WHEN NOT X.CHARACTER_MAXIMUM_LENGTH IS NULL AND NOT UPPER(X.DATA_TYPE) IN('XML', 'TEXT', 'NTEXT', 'IMAGE') THEN
+				'(' + REPLACE(CONVERT(VARCHAR, X.CHARACTER_MAXIMUM_LENGTH), '-1', 'MAX') + ')'
 			ELSE
 				''
 		END
@@ -217,7 +217,7 @@ ELSE
 					""CASE WHEN ["" + IC.COLUMN_NAME + ""] IS NULL THEN 'NULL' ELSE '''' + CONVERT(VARCHAR(MAX), ["" + IC.COLUMN_NAME + ""]) + '''' END""
 				/* In any other cases
 				 */
-				ELSE				""CASE WHEN ["" + IC.COLUMN_NAME + ""] IS NULL THEN 'NULL' ELSE '''' + CONVERT(NVARCHAR(MAX), ["" + IC.COLUMN_NAME + ""]) END""
+				ELSE				""CASE WHEN ["" + IC.COLUMN_NAME + ""] IS NULL THEN 'NULL' ELSE '''' + REPLACE(CONVERT(NVARCHAR(MAX), ["" + IC.COLUMN_NAME + ""]), '''', '''''') + '''' END""
 			END 
 		FROM 
 			INFORMATION_SCHEMA.COLUMNS IC
@@ -360,6 +360,7 @@ END +
 			INFORMATION_SCHEMA.KEY_COLUMN_USAGE KCU
 		WHERE 
 			KCU.TABLE_NAME = '{1}'
+			AND KCU.TABLE_SCHEMA = '{2}'
 			AND KCU.CONSTRAINT_NAME IN (
 				SELECT 
 					CONSTRAINT_NAME
@@ -490,7 +491,7 @@ ELSE
 							'(' + CONVERT(VARCHAR, M.NUMERIC_PRECISION) + ')' 
 
 						WHEN UPPER(M.DATA_TYPE) <> 'XML' AND NOT M.CHARACTER_MAXIMUM_LENGTH IS NULL THEN 
-							'(' + CONVERT(VARCHAR, M.CHARACTER_MAXIMUM_LENGTH) + ')' 
+							'(' + REPLACE(CONVERT(VARCHAR, M.CHARACTER_MAXIMUM_LENGTH), '-1', 'MAX') + ')' 
 						ELSE 
 							'' 
 					END + ';' + CHAR(13) + CHAR(10), 
@@ -583,7 +584,7 @@ ELSE
 						ISP.ORDINAL_POSITION 
 					FROM 
 						INFORMATION_SCHEMA.PARAMETERS ISP 
-					INNER JOIN 
+					RIGHT JOIN 
 						sys.objects O 
 					ON 
 						O.[name] = ISP.SPECIFIC_NAME 
@@ -594,8 +595,8 @@ ELSE
 							'TF', /*Table Function*/ 
 							'P' /*Procedure*/ 
 						) 
-						AND ISP.SPECIFIC_NAME = @programmability_name 
-						AND ISP.SPECIFIC_SCHEMA = @schema_name 
+						AND O.[name] = @programmability_name 
+						AND SCHEMA_NAME(O.[schema_id]) = @schema_name 
 				) 
 
 				SELECT 
@@ -852,6 +853,7 @@ IF((SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = @tableSc
 				ON
 					RC.UNIQUE_CONSTRAINT_SCHEMA = ReferentiedTable.PK_SCHEMA
 					AND RC.UNIQUE_CONSTRAINT_NAME = ReferentiedTable.PK_NAME
+					AND KCU.ORDINAL_POSITION = ReferentiedTable.ORDINAL_POSITION
 				WHERE 
 					TC.TABLE_SCHEMA = @tableSchema 
 					AND TC.TABLE_NAME = @tableName
@@ -894,7 +896,8 @@ IF((SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = @tableSc
 						O.name AS [TABLE_NAME], 
 						SCHEMA_NAME(O.[schema_id]) AS [INDEX_SCHEMA],
 						I.name AS [INDEX_NAME],
-						COL_NAME(IC.[object_id],  IC.column_id) AS [COLUMN_NAME]
+						COL_NAME(IC.[object_id],  IC.column_id) AS [COLUMN_NAME],
+						IC.key_ordinal AS [ORDINAL_POSITION]
 					FROM 
 						sys.indexes I
 					INNER JOIN
@@ -913,6 +916,7 @@ IF((SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = @tableSc
 				ON
 					RC.UNIQUE_CONSTRAINT_SCHEMA = ReferentiedTable.INDEX_SCHEMA
 					AND RC.UNIQUE_CONSTRAINT_NAME = ReferentiedTable.INDEX_NAME
+					AND KCU.ORDINAL_POSITION = ReferentiedTable.ORDINAL_POSITION
 				WHERE 
 					TC.TABLE_SCHEMA = @tableSchema 
 					AND TC.TABLE_NAME = @tableName
@@ -1053,9 +1057,9 @@ IF((SELECT COUNT(*) FROM INFORMATION_SCHEMA.TABLES WHERE TABLE_SCHEMA = @tableSc
 				END [ENABLED],
 				CASE 
 					WHEN T.is_not_for_replication = 0 THEN
-						'YES'
-					ELSE
 						'NO '
+					ELSE
+						'YES'
 				END [IS_NOT_FOR_REPLICATION],
 				CASE 
 					WHEN T.is_instead_of_trigger = 0 THEN
