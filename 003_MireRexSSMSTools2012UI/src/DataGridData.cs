@@ -106,12 +106,12 @@ namespace MireRex_SSMS_Tools_2012_UI
 
             // A null string property leaves its element empty, which Parse reads back as an empty
             // string rather than null.
-            nodeUser.SetValue(this.User);
-            nodeServer.SetValue(this.Server);
-            nodeDatabase.SetValue(this.Database);
-            nodeBackgroundColor1.SetValue(this.BackgroundColor1);
-            nodeBackgroundColor2.SetValue(this.BackgroundColor2);
-            nodeTextColor.SetValue(this.TextColor);
+            nodeUser.SetValue(this.User ?? "");
+            nodeServer.SetValue(this.Server ?? "");
+            nodeDatabase.SetValue(this.Database ?? "");
+            nodeBackgroundColor1.SetValue(this.BackgroundColor1 ?? "");
+            nodeBackgroundColor2.SetValue(this.BackgroundColor2 ?? "");
+            nodeTextColor.SetValue(this.TextColor ?? "");
 
             nodeRoot.Add(nodeUser);
             nodeRoot.Add(nodeServer);

@@ -34,6 +34,9 @@ namespace MireRex_SSMS_Tools_2012_UI
             {
                 currentApplication = MireRex.CreateSubKey(UIName);
             }
+            // Only the add-in subkey is used from here on.
+            MireRex.Close();
+            LocalMachineSoftware.Close();
         }
 
         public void setValue(string valueID, Object dataRegistry)
@@ -48,9 +51,11 @@ namespace MireRex_SSMS_Tools_2012_UI
                 case ("System.String[]"):
                     currentApplication.SetValue(valueID, dataRegistry, Microsoft.Win32.RegistryValueKind.MultiString);
                     break;
-                // A single Byte is passed to SetValue with Binary kind, even though the registry
-                // API's Binary kind expects a byte array.
+                // The registry API's Binary kind expects a byte array, so a single Byte is stored
+                // as an array of one.
                 case("System.Byte"):
+                    currentApplication.SetValue(valueID, new Byte[] { (Byte)dataRegistry }, Microsoft.Win32.RegistryValueKind.Binary);
+                    break;
                 case ("System.Byte[]"):
                     currentApplication.SetValue(valueID, dataRegistry, Microsoft.Win32.RegistryValueKind.Binary);
                     break;

@@ -66,6 +66,8 @@ namespace MireRexSSMSTools2012.Tests
 
             Assert.Equal(rule.ToString(), Assert.Single(rules).ToString());
             Assert.Equal(139, rules[0].ColorBackground2R);
+            // A rule whose texts were never set is saved with empty ones.
+            Assert.Equal("", Assert.Single(helper.deserialize(helper.serialize(new List<DataGridData> { new DataGridData { User = "sa" } }))).Server);
             Assert.Empty(helper.deserialize("<Rules><DataGridData><User>sa</User></DataGridData></Rules>"));
         }
 
@@ -107,6 +109,8 @@ namespace MireRexSSMSTools2012.Tests
 
             Assert.Equal("<DataGridDataList />", new MMRegistryHelper("MireRexSSMSTools2012.Tests").getValue("Tab Configuration"));
             Assert.Null(registry.getValue("Never Set"));
+            registry.setValue("One Byte", (byte)7);
+            Assert.Equal(new byte[] { 7 }, registry.getValue("One Byte"));
             Microsoft.Win32.Registry.LocalMachine.OpenSubKey(@"SOFTWARE\MireRex", true).DeleteSubKeyTree("MireRexSSMSTools2012.Tests");
         }
 
