@@ -91,8 +91,10 @@ namespace IxmeTra
                     if (_documentLines[i].Contains("/*region"))
                     {
                         hiddenRegions.Add(new MM_SSMSNewHiddenRegion());
-                        countDifference = (_documentLines[i].IndexOf("*/") - (_documentLines[i].IndexOf("/*region") + 9));
-                        hiddenRegions[hiddenRegions.Count - 1].pszBanner = _documentLines[i].Substring(_documentLines[i].IndexOf("/*region") + 9, countDifference);
+                        // The banner runs from after "/*region " to the next "*/", or to the end of
+                        // the line without one; "/*region*/" has an empty banner.
+                        countDifference = ((_documentLines[i] + "*/").IndexOf("*/", _documentLines[i].IndexOf("/*region") + 8) - (_documentLines[i].IndexOf("/*region") + 9));
+                        hiddenRegions[hiddenRegions.Count - 1].pszBanner = countDifference > 0 ? _documentLines[i].Substring(_documentLines[i].IndexOf("/*region") + 9, countDifference) : "";
                         hiddenRegions[hiddenRegions.Count - 1].dwState = (uint)1;
                         hiddenRegions[hiddenRegions.Count - 1].isClosed = false;
                         hiddenRegions[hiddenRegions.Count - 1].iStartLine = i;

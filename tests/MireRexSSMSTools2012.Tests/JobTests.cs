@@ -153,6 +153,11 @@ namespace MireRexSSMSTools2012.Tests
             Assert.Equal(new[] { "A", "B" }, regions.Select(region => region.pszBanner));
             Assert.Equal(new[] { 0, 0, 5, 13 }, span(regions[0]));
             Assert.Equal(new[] { 2, 2, 4, 15 }, span(regions[1]));
+
+            // A marker with no text, or with no "*/" on its line, still starts a region.
+            window = openQuery("/*region*/\nselect 4\n/*endregion*/\n/*region D\nselect 5\n/*endregion*/", null);
+            connect.OnWindowDocumentLengthChanged(window.FullName.GetHashCode(), null);
+            Assert.Equal(new[] { "", "D" }, window.HiddenTextSession.Regions.Select(region => region.pszBanner));
         }
 
         private static int[] span(NewHiddenRegion region)
