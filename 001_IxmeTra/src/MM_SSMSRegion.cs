@@ -62,7 +62,7 @@ namespace IxmeTra
                     hiddenTextSession.AddHiddenRegions(0, hiddenRegions.Length, hiddenRegions, hiddenRegionSession);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }
@@ -133,7 +133,7 @@ namespace IxmeTra
                     }
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 

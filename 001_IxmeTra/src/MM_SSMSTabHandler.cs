@@ -94,7 +94,7 @@ namespace IxmeTra
                     windowHelper.changeTabStyle(backgroundGradientBrush, foregroundColorBrush);
                 }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
         }
@@ -123,7 +123,7 @@ namespace IxmeTra
                     currentTab.User = currentTab.User.Substring(0, currentTab.User.IndexOf("(") - 1);
                     currentTab.foundAnything = true;
                 }
-                catch (Exception e) { currentTab.User = null; currentTab.foundAnything = false; }
+                catch (Exception) { currentTab.User = null; currentTab.foundAnything = false; }
 
                 try
                 {
@@ -140,7 +140,7 @@ namespace IxmeTra
                         currentTab.Database = null;
                     }
                 }
-                catch (Exception e) { currentTab.Database = null; ; }
+                catch (Exception) { currentTab.Database = null; }
 
                 try
                 {
@@ -156,9 +156,9 @@ namespace IxmeTra
                         currentTab.Server = null;
                     }
                 }
-                catch (Exception e) { currentTab.Server = null; }
+                catch (Exception) { currentTab.Server = null; }
             }
-            catch (Exception e)
+            catch (Exception)
             {
             }
 

@@ -87,7 +87,7 @@ namespace IxmeTra
                     _relatedTab.LayoutUpdated += new EventHandler(onLayoutUpdated);
                 } 
             }
-            catch (Exception e) { }
+            catch (Exception) { }
             
         }
 
@@ -159,7 +159,7 @@ namespace IxmeTra
                         OnWindowTitleChanged(this.WindowID, e);
                     }
                 }
-                catch (Exception ex) {}
+                catch (Exception) {}
             }
 
             if(OnWindowDocumentLengthChanged != null){
@@ -175,7 +175,7 @@ namespace IxmeTra
                         OnWindowDocumentLengthChanged(this.WindowID, e);
                     }
                 }
-                catch (Exception ex) { }
+                catch (Exception) { }
             }            
         }
 
@@ -208,7 +208,7 @@ namespace IxmeTra
 
                 retVal = true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 retVal = false;
             }

@@ -60,7 +60,6 @@ namespace MireRex_SSMS_Tools_2012_UI
         {
             XElement nodeRoot = new XElement("DataGridData");
 
-            XDocument mergedSXpPSQL = new XDocument();
             XElement nodeUser = new XElement("User");
             XElement nodeServer = new XElement("Server");
             XElement nodeDatabase = new XElement("Database");
