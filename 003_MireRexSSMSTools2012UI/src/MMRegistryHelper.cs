@@ -72,13 +72,13 @@ namespace MireRex_SSMS_Tools_2012_UI
                 switch (currentApplication.GetValueKind(valueID))
                 {
                     case (RegistryValueKind.Binary):
-                        keyValue = (Byte[])currentApplication.GetValue(valueID);
+                        keyValue = currentApplication.GetValue(valueID);
                         break;
                     case (RegistryValueKind.MultiString):
-                        keyValue = (String[]) currentApplication.GetValue(valueID);
+                        keyValue = currentApplication.GetValue(valueID);
                         break;
                     case (RegistryValueKind.String):
-                        keyValue = (String) currentApplication.GetValue(valueID);
+                        keyValue = currentApplication.GetValue(valueID);
                         break;
                     // ExpandString values are recognised but left as null, as are DWord and the
                     // other kinds not listed.

@@ -223,9 +223,9 @@ namespace MireRex_SSMS_Tools_2012_UI
 
                // SelectedIndex is the position in ColorNames, which is the same numbering the
                // colour lookup expects. An empty selection gives -1, which becomes Red.
-               c1 = retreiveColorByUid(Convert.ToInt32(this.cmbFirstBackColor.SelectedIndex));
-               c2 = retreiveColorByUid(Convert.ToInt32(this.cmbSecondBackColor.SelectedIndex));
-               c3 = retreiveColorByUid(Convert.ToInt32(this.cmbForeColor.SelectedIndex));
+               c1 = retreiveColorByUid(this.cmbFirstBackColor.SelectedIndex);
+               c2 = retreiveColorByUid(this.cmbSecondBackColor.SelectedIndex);
+               c3 = retreiveColorByUid(this.cmbForeColor.SelectedIndex);
 
                 // Two stops at offsets 0 and 1 with the start point at (.5, 0) and the end point
                 // at (.5, 1) give a vertical blend. The first colour is at the top edge and the
