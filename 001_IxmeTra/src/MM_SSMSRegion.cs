@@ -58,8 +58,8 @@ namespace IxmeTra
                     hiddenRegionSession = new IVsEnumHiddenRegions[1];
                     // The enumerator slot is filled before AddHiddenRegions so the call gets a
                     // non-empty out array.
-                    hiddenTextSession.EnumHiddenRegions(0, System.IntPtr.Zero, null, out hiddenRegionSession[0]);
-                    hiddenTextSession.AddHiddenRegions(0, hiddenRegions.Length, hiddenRegions, hiddenRegionSession);
+                    hiddenTextSession.EnumHiddenRegions((uint)FIND_HIDDEN_REGION_FLAGS.FHR_ALL_REGIONS, System.IntPtr.Zero, null, out hiddenRegionSession[0]);
+                    hiddenTextSession.AddHiddenRegions((uint)CHANGE_HIDDEN_REGION_FLAGS.chrDefault, hiddenRegions.Length, hiddenRegions, hiddenRegionSession);
                 }
             }
             catch (Exception)
@@ -95,7 +95,7 @@ namespace IxmeTra
                         // the line without one; "/*region*/" has an empty banner.
                         countDifference = ((_documentLines[i] + "*/").IndexOf("*/", _documentLines[i].IndexOf("/*region") + 8) - (_documentLines[i].IndexOf("/*region") + 9));
                         hiddenRegions[hiddenRegions.Count - 1].pszBanner = countDifference > 0 ? _documentLines[i].Substring(_documentLines[i].IndexOf("/*region") + 9, countDifference) : "";
-                        hiddenRegions[hiddenRegions.Count - 1].dwState = (uint)1;
+                        hiddenRegions[hiddenRegions.Count - 1].dwState = (uint)HIDDEN_REGION_STATE.hrsExpanded;
                         hiddenRegions[hiddenRegions.Count - 1].isClosed = false;
                         hiddenRegions[hiddenRegions.Count - 1].iStartLine = i;
                         hiddenRegions[hiddenRegions.Count - 1].iStartIndex = _documentLines[i].IndexOf("/*region");

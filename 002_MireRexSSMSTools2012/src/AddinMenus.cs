@@ -972,7 +972,7 @@ namespace MireRex_SSMS_Tools_2012
                         else
                         {
                             ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Delete(1);
-                            ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_callObjectScript, 1);
+                            ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_callObjectScript, (int)vsInsertFlags.vsInsertFlagsCollapseToEnd);
                         }
                         // Reached on both branches, so the reader and connection are closed
                         // whether or not text was inserted.
@@ -1078,7 +1078,7 @@ namespace MireRex_SSMS_Tools_2012
                         // successful format, so an exception leaves the selection untouched.
                         _text = formattingManager.Format(_text);
                         ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Delete(1);
-                        ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_text, 1);
+                        ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_text, (int)vsInsertFlags.vsInsertFlagsCollapseToEnd);
                     }
                 }
                 catch (Exception _errTryingFormatingCode)
@@ -1141,7 +1141,7 @@ namespace MireRex_SSMS_Tools_2012
                         formattingManager.Formatter = formatter;
                         _text = formattingManager.Format(_text);
                         ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Delete(1);
-                        ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_text, 1);
+                        ((EnvDTE.TextSelection)_applicationObject.ActiveDocument.Selection).Insert(_text, (int)vsInsertFlags.vsInsertFlagsCollapseToEnd);
                     }
                 }
                 catch (Exception _errTryingFormatingCode)

@@ -183,7 +183,7 @@ namespace MireRex_SSMS_Tools_2012
             // The GUID is compared with ObjectKind to limit colouring to one kind of window. The
             // hash test makes sure only the active window's own title change triggers a recolour,
             // not a change in a background tab.
-            if (_applicationObject.ActiveWindow.ObjectKind == "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}" && _tabConfiguration != null && WindowID!=null && WindowID == _applicationObject.ActiveWindow.Document.FullName.GetHashCode())
+            if (_applicationObject.ActiveWindow.ObjectKind == EnvDTE.Constants.vsDocumentKindText && _tabConfiguration != null && WindowID!=null && WindowID == _applicationObject.ActiveWindow.Document.FullName.GetHashCode())
             {
                 // The configuration is passed by ref, so the tab handler works on this same list.
                 MM_SSMSTabHandler tabcoloroze = new MM_SSMSTabHandler(_applicationObject.ActiveWindow, ref  _tabConfiguration);

@@ -98,7 +98,7 @@ namespace MireRex_SSMS_Tools_2012
         /// <param name="args">Unknow</param>
         public void OnWindowDocumentLengthChanged(int? WindowID, object args)
         {
-            if (_applicationObject.ActiveWindow.ObjectKind == "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}" && WindowID != null && WindowID == _applicationObject.ActiveWindow.Document.FullName.GetHashCode())
+            if (_applicationObject.ActiveWindow.ObjectKind == EnvDTE.Constants.vsDocumentKindText && WindowID != null && WindowID == _applicationObject.ActiveWindow.Document.FullName.GetHashCode())
             {
                 MM_SSMSRegion regions = new MM_SSMSRegion((EnvDTE.TextDocument)_applicationObject.ActiveDocument.Object("TextDocument"), ref _textManager, ref _hiddenTextManager);
                 regions.createRegions();

@@ -18,7 +18,7 @@ namespace SsmsHost
     public partial class Host : IServiceProvider
     {
         /// <summary>The kind of a query window.</summary>
-        public const string QueryWindowKind = "{8E7B96A8-E33D-11D0-A6D5-00C04FB67F6A}";
+        public const string QueryWindowKind = Constants.vsDocumentKindText;
 
         /// <summary>The kind of Object Explorer, a tool window with no document.</summary>
         public const string ObjectExplorerKind = "{00000000-0000-0000-0000-000000000000}";
