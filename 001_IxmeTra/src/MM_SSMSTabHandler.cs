@@ -170,9 +170,8 @@ namespace IxmeTra
         /// and a field missing from the caption never matches a non-wildcard value.
         /// </summary>
         private bool checkMatch(ref TabInformation currentTab, DataGridData tabData) {
-            bool retVal = false;
+            bool retVal = true;
 
-            retVal = true;
             if (currentTab.User != null)
             {
                 if (tabData.User != "-")

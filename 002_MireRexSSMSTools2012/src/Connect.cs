@@ -186,8 +186,8 @@ namespace MireRex_SSMS_Tools_2012
             if (_applicationObject.ActiveWindow.ObjectKind == EnvDTE.Constants.vsDocumentKindText && _tabConfiguration != null && WindowID!=null && WindowID == _applicationObject.ActiveWindow.Document.FullName.GetHashCode())
             {
                 // The configuration is passed by ref, so the tab handler works on this same list.
-                MM_SSMSTabHandler tabcoloroze = new MM_SSMSTabHandler(_applicationObject.ActiveWindow, ref  _tabConfiguration);
-                tabcoloroze.colorize();
+                MM_SSMSTabHandler tabHandler = new MM_SSMSTabHandler(_applicationObject.ActiveWindow, ref  _tabConfiguration);
+                tabHandler.colorize();
             }
         }
 

@@ -252,8 +252,6 @@ namespace MireRex_SSMS_Tools_2012_UI
     {
         public List<DataGridData> deserialize(string dataGridDataList)
         {
-            List<DataGridData> DataGridDataList = null;
-
             System.Xml.XmlDocument xDoc = new System.Xml.XmlDocument();
             // With no resolver, LoadXml does not fetch external DTDs or entities referenced by the
             // input.
@@ -262,15 +260,12 @@ namespace MireRex_SSMS_Tools_2012_UI
             // catch.
             xDoc.LoadXml(dataGridDataList);
 
-            DataGridDataList = this.Parse(xDoc);
-            return DataGridDataList;
+            return this.Parse(xDoc);
         }
 
         public string serialize(List<DataGridData> dataGridDataList)
         {
-            string list = this.Parse(dataGridDataList).ToString();
-
-            return list;
+            return this.Parse(dataGridDataList).ToString();
         }
 
         public XElement Parse(List<DataGridData> dataGridDataList)

@@ -98,13 +98,11 @@ namespace MireRex_SSMS_Tools_2012.Menus
 
         public CommandBarPopup addSubMenu()
         {
-            CommandBarPopup newSubMenu = null;
             // The position Count + 1 appends after the existing controls. The final argument true
             // makes the control temporary, so it is not kept by the host between sessions.
-            newSubMenu = (CommandBarPopup)_facilitated.Controls.Add(MsoControlType.msoControlPopup, Type.Missing, Type.Missing, _facilitated.Controls.Count + 1, true);
             // The new popup is returned but not added to subItens. The caller wraps it and
             // registers it with setSubMenu.
-            return newSubMenu;
+            return (CommandBarPopup)_facilitated.Controls.Add(MsoControlType.msoControlPopup, Type.Missing, Type.Missing, _facilitated.Controls.Count + 1, true);
 
         }
 

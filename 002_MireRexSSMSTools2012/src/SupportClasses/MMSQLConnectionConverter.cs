@@ -42,7 +42,6 @@ namespace MireRex_SSMS_Tools_2012.SupportClasses
 
        public SqlConnection getConnection()
         {
-            SqlConnection conxao = null;
             SqlConnectionStringBuilder connectionStrin = new SqlConnectionStringBuilder();
             // Case 0 uses Windows integrated security and case 1 uses SQL login with the stored
             // user name and password. Any other value leaves the builder empty, so the returned
@@ -62,8 +61,7 @@ namespace MireRex_SSMS_Tools_2012.SupportClasses
                     break;
             }
             // The connection is returned unopened. The caller owns opening and disposing it.
-            conxao = new SqlConnection(connectionStrin.ToString());
-            return conxao;
+            return new SqlConnection(connectionStrin.ToString());
         }
     }
 }
