@@ -25,22 +25,22 @@ namespace IxmeTra
         /// </summary>
         public NewHiddenRegion toNewHiddenRegion()
         {
-            NewHiddenRegion hiddenWindow = new NewHiddenRegion();
+            NewHiddenRegion hiddenRegion = new NewHiddenRegion();
 
-            hiddenWindow.dwBehavior = dwBehavior;
-            hiddenWindow.dwClient = (System.IntPtr)dwClient;
-            hiddenWindow.dwState = dwState;
+            hiddenRegion.dwBehavior = dwBehavior;
+            hiddenRegion.dwClient = (System.IntPtr)dwClient;
+            hiddenRegion.dwState = dwState;
 
-            hiddenWindow.iType = iType;
-            hiddenWindow.pszBanner = pszBanner;
+            hiddenRegion.iType = iType;
+            hiddenRegion.pszBanner = pszBanner;
 
-            hiddenWindow.tsHiddenText.iStartLine = iStartLine;
-            hiddenWindow.tsHiddenText.iStartIndex = iStartIndex;
+            hiddenRegion.tsHiddenText.iStartLine = iStartLine;
+            hiddenRegion.tsHiddenText.iStartIndex = iStartIndex;
 
-            hiddenWindow.tsHiddenText.iEndLine = iEndLine;
-            hiddenWindow.tsHiddenText.iEndIndex = iEndIndex;
+            hiddenRegion.tsHiddenText.iEndLine = iEndLine;
+            hiddenRegion.tsHiddenText.iEndIndex = iEndIndex;
 
-            return hiddenWindow;
+            return hiddenRegion;
         }
     }
 }

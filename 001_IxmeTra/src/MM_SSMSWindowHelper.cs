@@ -45,7 +45,7 @@ namespace IxmeTra
 
             MM_SSMSWindowHiddenProperties windowsHiddenProperties = new MM_SSMSWindowHiddenProperties();
 
-            relatedObjectsFound = windowsHiddenProperties.getRefetentiedObjects(curentView, uiWindow);
+            relatedObjectsFound = windowsHiddenProperties.getRelatedObjects(curentView, uiWindow);
             // The result is a bit mask: 1 tab, 2 background border, 4 header. 7 sets both brushes,
             // 4 and 5 the foreground only, 2 and 3 the background only. 6 falls to the default and
             // changes nothing, although both objects were found.
@@ -75,7 +75,7 @@ namespace IxmeTra
 
     /// <summary>
     /// Holds the tab item, its background border and its header element, as found by
-    /// getRefetentiedObjects.
+    /// getRelatedObjects.
     /// </summary>
     class MM_SSMSWindowHiddenProperties {
         private TabItem _relatedTab;
@@ -103,7 +103,7 @@ namespace IxmeTra
         /// was found. A shape other than expected throws an InvalidCastException instead of
         /// returning a lower count.
         /// </summary>
-        public int getRefetentiedObjects(View widnowRelatedView, FrameworkElement windowRelatedFrameworkElement) { 
+        public int getRelatedObjects(View windowRelatedView, FrameworkElement windowRelatedFrameworkElement) { 
             int retVal = 0;
             bool wereIFound = false;
             int pos = 0;
@@ -113,7 +113,7 @@ namespace IxmeTra
             Grid ui = (Grid)System.Windows.Media.VisualTreeHelper.GetParent(System.Windows.Media.VisualTreeHelper.GetParent(System.Windows.Media.VisualTreeHelper.GetParent(System.Windows.Media.VisualTreeHelper.GetParent(System.Windows.Media.VisualTreeHelper.GetParent(System.Windows.Media.VisualTreeHelper.GetParent(windowRelatedFrameworkElement))))));
             for (ReorderTabPanel child = (ReorderTabPanel)((DockTarget)ui.Children[0]).Child; (_relatedTab == null) && (pos < child.Children.Count); pos++) {
                 // The tab for this window is the one whose DataContext is the window's own View.
-                if (((GroupControlTabItem)child.Children[pos]).DataContext == widnowRelatedView) {
+                if (((GroupControlTabItem)child.Children[pos]).DataContext == windowRelatedView) {
                     _relatedTab = (GroupControlTabItem)child.Children[pos];
                 }
             }

@@ -1261,7 +1261,7 @@ namespace MireRex_SSMS_Tools_2012
                 string _catalogToCreationScript = null;
                 string _schema = null;
                 string _object = null;
-                string _callObjectScript = null;
+                string _tableInformationScript = null;
                 string[] objects = null;
                 string _fileName = null;
                 try
@@ -1305,7 +1305,7 @@ namespace MireRex_SSMS_Tools_2012
                             // The script is built from the catalog as typed, before the tab
                             // fallback. A selection without a catalog therefore yields a script
                             // with an empty catalog.
-                            _callObjectScript = CommonInstructions.getTableInformationScript(_catalogToCreationScript, _schema, _object);
+                            _tableInformationScript = CommonInstructions.getTableInformationScript(_catalogToCreationScript, _schema, _object);
 
                             //When there is no catalog in the selection, the database of the tab is taken
                             if (_catalogToCreationScript.Trim().Length == 0)
@@ -1323,7 +1323,7 @@ namespace MireRex_SSMS_Tools_2012
 
                             try
                             {
-                                _arq.WriteLine(_callObjectScript);
+                                _arq.WriteLine(_tableInformationScript);
                             }
                             finally 
                             {

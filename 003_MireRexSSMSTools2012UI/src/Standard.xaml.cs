@@ -170,13 +170,13 @@ namespace MireRex_SSMS_Tools_2012_UI
 
         private void OnbtnSaveClicked(object sender, RoutedEventArgs e)
         {
-            MMRegistryHelper helper = new MMRegistryHelper(_applicationTitle);
-            DataGridDataHelper helper2 = new DataGridDataHelper();
+            MMRegistryHelper registryHelper = new MMRegistryHelper(_applicationTitle);
+            DataGridDataHelper dataGridHelper = new DataGridDataHelper();
 
             // The whole list is serialized into a single string and written as one registry value.
             // A null list is passed through as it is.
-            String value = helper2.serialize(_tabConfiguration);
-            helper.setValue("Tab Configuration", value);
+            String value = dataGridHelper.serialize(_tabConfiguration);
+            registryHelper.setValue("Tab Configuration", value);
 
             MessageBox.Show("Configuration Saved.", "Information", MessageBoxButton.OK, MessageBoxImage.Information);
         }
@@ -978,15 +978,15 @@ namespace MireRex_SSMS_Tools_2012_UI
         private void closeForm()
         {
             this.initializeConfigContent();
-            MMRegistryHelper helper = new MMRegistryHelper(_applicationTitle);
-            Object resp = helper.getValue("Tab Configuration");
+            MMRegistryHelper registryHelper = new MMRegistryHelper(_applicationTitle);
+            Object resp = registryHelper.getValue("Tab Configuration");
 
             if (resp != null)
             {
-                DataGridDataHelper helper2 = new DataGridDataHelper();
+                DataGridDataHelper dataGridHelper = new DataGridDataHelper();
                 // This replaces the list reference held by the window. The list the caller passed
                 // by ref is no longer the one being edited after this point.
-                this._tabConfiguration = helper2.deserialize(resp.ToString());
+                this._tabConfiguration = dataGridHelper.deserialize(resp.ToString());
                 this.dgUserConfiguration.ItemsSource = _tabConfiguration;
                 dgUserConfiguration.Items.Refresh();
             }

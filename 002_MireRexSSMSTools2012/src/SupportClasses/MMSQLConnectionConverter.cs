@@ -42,26 +42,26 @@ namespace MireRex_SSMS_Tools_2012.SupportClasses
 
        public SqlConnection getConnection()
         {
-            SqlConnectionStringBuilder connectionStrin = new SqlConnectionStringBuilder();
+            SqlConnectionStringBuilder connectionStringBuilder = new SqlConnectionStringBuilder();
             // Case 0 uses Windows integrated security and case 1 uses SQL login with the stored
             // user name and password. Any other value leaves the builder empty, so the returned
             // connection has no server.
             switch (_connection.AuthenticationType)
             {
                 case 0:
-                    connectionStrin.DataSource = _connection.ServerName;
-                    connectionStrin.InitialCatalog = _database;
-                    connectionStrin.IntegratedSecurity = true;
+                    connectionStringBuilder.DataSource = _connection.ServerName;
+                    connectionStringBuilder.InitialCatalog = _database;
+                    connectionStringBuilder.IntegratedSecurity = true;
                     break;
                 case 1:
-                    connectionStrin.DataSource = _connection.ServerName;
-                    connectionStrin.InitialCatalog = _database;
-                    connectionStrin.UserID = _connection.UserName;
-                    connectionStrin.Password = _connection.Password;
+                    connectionStringBuilder.DataSource = _connection.ServerName;
+                    connectionStringBuilder.InitialCatalog = _database;
+                    connectionStringBuilder.UserID = _connection.UserName;
+                    connectionStringBuilder.Password = _connection.Password;
                     break;
             }
             // The connection is returned unopened. The caller owns opening and disposing it.
-            return new SqlConnection(connectionStrin.ToString());
+            return new SqlConnection(connectionStringBuilder.ToString());
         }
     }
 }
